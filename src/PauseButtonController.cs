@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PauseButtonController : MonoBehaviour
+{
+    [SerializeField] private Button _resumeButton;
+    [SerializeField] private Button _restartButton;
+    [SerializeField] private Button _homeButton;
+
+    private LevelManager _manager;
+
+    private void Awake()
+    {
+        _manager = FindObjectOfType<LevelManager>();
+    }
+
+    /// <summary>
+    /// Resume game routine
+    /// </summary>
+    public void ResumeGame()
+    {
+        GameManager.Instance.ResumeGame();
+    }
+
+    /// <summary>
+    /// Restart scene routine
+    /// </summary>
+    public void RestartScene()
+    {
+        // Resume comes first, probably to undo a stopped time scale before the scene changes.
+        GameManager.Instance.ResumeGame();
+        _manager.RestartScene();
+
+    }
+
+    /// <summary>
+    /// Go to home routine
+    /// </summary>
+    public void LoadHomeScene()
+    {
+        GameManager.Instance.ResumeGame();
+        _manager.LoadHomeScene();
+    }
+}
