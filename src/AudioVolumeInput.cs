@@ -31,6 +31,8 @@ public class AudioVolumeInput : MonoBehaviour
 
         float volume;
         _audioMixerGroup.audioMixer.GetFloat(AudioMixerFieldName, out volume);
+        // Shows the volume the mixer keeps, e.g. when the menu opens again.
+        _slider.value = DecibelToGain(volume);
     }
 
     private void OnDisable()

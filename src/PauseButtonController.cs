@@ -12,6 +12,9 @@ public class PauseButtonController : MonoBehaviour
     private void Awake()
     {
         _manager = FindObjectOfType<LevelManager>();
+        _resumeButton.onClick.AddListener(ResumeGame);
+        _restartButton.onClick.AddListener(RestartScene);
+        _homeButton.onClick.AddListener(LoadHomeScene);
     }
 
     /// <summary>
