@@ -107,8 +107,7 @@ public static class Host
         try { act(); }
         catch (Exception e)
         {
-            var inner = e is TargetInvocationException ? e.InnerException : e;
-            Debug.LogError($"{inner.GetType().Name}: {inner.Message}");
+            Engine.LogException(e is TargetInvocationException ? e.InnerException : e);
         }
     }
 

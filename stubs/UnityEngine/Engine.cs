@@ -181,7 +181,7 @@ namespace UnityEngine
             catch (TargetInvocationException e) { LogException(e.InnerException); }
         }
 
-        internal static void LogException(Exception e) => Debug.LogError($"{e.GetType().Name}: {e.Message}");
+        public static void LogException(Exception e) => Debug.LogError($"{e.GetType().Name}: {e.Message}");
 
         internal static void Wake(Component c)
         {
