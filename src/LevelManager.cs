@@ -15,18 +15,14 @@ public class LevelManager : MonoSingleton<LevelManager>
     [SerializeField] private SceneTransitionController _transitionController;
     private Level _currentLevel;
 
+    /// <summary>
+    /// Needs a LevelSelectController in the starting scene to read the level list from; read here,
+    /// after every Awake, since the controller builds the list in its own Awake.
+    /// </summary>
     private void Start()
     {
         _currentLevel = _homeScene;
         DontDestroyOnLoad(gameObject);
-    }
-
-    /// <summary>
-    /// Needs a LevelSelectController in the starting scene to read the level list from.
-    /// </summary>
-    protected override void Awake()
-    {
-        base.Awake();
         LevelSelectController controller = FindObjectOfType<LevelSelectController>();
         _allLevels = controller.AllLevels;
     }
