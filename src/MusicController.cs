@@ -32,8 +32,8 @@ public class MusicController : MonoSingleton<MusicController>
         PlayClip(0);
 
 
-        // Waits for the clip's play position to reach its length before the loop takes over.
-        yield return new WaitUntil(() => _audioSource.time >= _audioSource.clip.length);
+        // Waits for the clip to finish playing before the loop takes over.
+        yield return new WaitUntil(() => !_audioSource.isPlaying);
 
 
         yield return MusicLoopCoroutine();
@@ -45,7 +45,7 @@ public class MusicController : MonoSingleton<MusicController>
         {
             PlayRandomClip();
 
-            yield return new WaitUntil(() => _audioSource.time >= _audioSource.clip.length);
+            yield return new WaitUntil(() => !_audioSource.isPlaying);
         }
     }
 
