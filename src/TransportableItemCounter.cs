@@ -5,10 +5,10 @@ using UnityEngine;
 public class TransportableItemCounter : MonoBehaviour
 {
     /// <summary>
-    /// A set, so the same object entering twice, for example through several colliders, is counted
-    /// once.
+    /// Entries for each object, so an object entering through several colliders is counted once, and
+    /// until its last collider leaves.
     /// </summary>
-    private readonly HashSet<GameObject> _items = new HashSet<GameObject>();
+    private readonly Dictionary<GameObject, int> _items = new Dictionary<GameObject, int>();
     private BoxCollider _collider;
     public int NumberOfItems => _items.Count;
 
@@ -17,10 +17,6 @@ public class TransportableItemCounter : MonoBehaviour
         _collider = GetComponent<BoxCollider>();
     }
 
-    /// <summary>
-    /// An item with several colliders inside this trigger gets one NotifyOnDestroy for each entry,
-    /// but only one is removed when it leaves.
-    /// </summary>
     private void OnTriggerEnter(Collider other)
     {
         ITransportableItem transportableItem;
@@ -44,8 +40,13 @@ public class TransportableItemCounter : MonoBehaviour
     /// </summary>
     private void AddItem(GameObject item)
     {
-        _items.Add(item);
-        item.AddComponent<NotifyOnDestroy>().Destroyed += OnItemDestroyed;
+        int entries;
+        _items.TryGetValue(item, out entries);
+        _items[item] = entries + 1;
+        if (entries == 0)
+        {
+            item.AddComponent<NotifyOnDestroy>().Destroyed += OnItemDestroyed;
+        }
     }
 
     /// <summary>
@@ -53,8 +54,11 @@ public class TransportableItemCounter : MonoBehaviour
     /// </summary>
     private void RemoveItem(GameObject item)
     {
-        // Assumes a matching enter happened first; otherwise GetComponent returns null and the
-        // next line throws.
+        // Assumes a matching enter happened first; otherwise the lookup throws.
+        if (--_items[item] > 0)
+        {
+            return;
+        }
         _items.Remove(item);
         var component = item.GetComponent<NotifyOnDestroy>();
         component.Destroyed -= OnItemDestroyed;
