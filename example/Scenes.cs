@@ -180,7 +180,9 @@ public static class Scenes
         Add<DeliveryPoint>(delivery, ("_collider", Trigger(delivery, Vector3.one)), ("_popupPrefab", _popup));
 
         fence.AddComponent<BoxCollider>();
+        fence.AddComponent<MeshRenderer>();
         Add<CollapsableObject>(fence, ("_rb", fence.AddComponent<Rigidbody>()));
+        barrel.AddComponent<MeshRenderer>();
         Set(barrel.AddComponent<DestructableObject>(), "_particleSystem", barrel.GetComponent<ParticleSystem>());
         wall.AddComponent<LevelBoundary>().GetComponent<BoxCollider>().size = new Vector3(20, 3, 1);
         ice.AddComponent<SlipVolume>().GetComponent<MeshCollider>().isTrigger = true;

@@ -36,13 +36,14 @@ public class CollapsableObject : MonoBehaviour
     void OnBecameInvisible()
     {
         Debug.Log("Became invisible");
-        gameObject.SetActive(false);
+        // Only rendering is turned off, so the renderer still reports when it is seen again.
+        GetComponent<Renderer>().forceRenderingOff = true;
     }
 
     void OnBecameVisible()
     {
         Debug.Log("became visible");
-        gameObject.SetActive(true);
+        GetComponent<Renderer>().forceRenderingOff = false;
     }
 
 }

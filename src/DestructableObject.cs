@@ -9,10 +9,12 @@ public class DestructableObject : MonoBehaviour
 
     public void Break()
     {
-        // The particle system sits on this same GameObject, so it is destroyed together with the
-        // object on this frame.
+        // The particle system sits on this same GameObject, so the object goes only once the effect
+        // has played; until then it is hidden and lets everything through.
         _particleSystem.Play();
-        Destroy(gameObject);
+        Destroy(gameObject, _particleSystem.main.duration);
+        GetComponent<Collider>().enabled = false;
+        GetComponent<MeshRenderer>().enabled = false;
     }
 
     void OnCollisionEnter(Collision collision)

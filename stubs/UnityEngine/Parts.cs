@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public abstract class Collider : Component
     {
-        public bool isTrigger;
+        public bool isTrigger, enabled = true;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -102,7 +102,11 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component { }
+    public class Renderer : Component
+    {
+        public bool enabled = true, forceRenderingOff;
+    }
+
     public class MeshRenderer : Renderer { }
     public class Light : Behaviour { }
     public class Canvas : Behaviour { }
@@ -115,8 +119,14 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
+        public MainModule main = new MainModule { duration = 5f };
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
+
+        public struct MainModule
+        {
+            public float duration;
+        }
     }
 
     public class Terrain : Behaviour
@@ -196,6 +206,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
+        public static float fixedDeltaTime => Engine.FrameTime;
         public static float timeScale { get; set; } = 1f;
     }
 
