@@ -30,13 +30,15 @@ public class AutoTreePlacer : MonoBehaviour
         Vector3 max = Terrain.terrainData.bounds.max;
         min += Terrain.transform.position;
         max += Terrain.transform.position;
+        int blocked = 0;
 
         for (int i = 0; i < TreeCount; i++)
         {
             float x = Random.Range(min.x, max.x);
             float z = Random.Range(min.z, max.z);
 
-            Vector3 position = new Vector3(x, Terrain.SampleHeight(new Vector3(x, 0, z)), z);
+            // The sampled height is relative to the terrain, so the terrain's height is added.
+            Vector3 position = new Vector3(x, Terrain.SampleHeight(new Vector3(x, 0, z)) + Terrain.transform.position.y, z);
 
             // Casts upward from one unit below the ground point; any hit on the block mask rejects
             // the spot.
@@ -57,8 +59,12 @@ public class AutoTreePlacer : MonoBehaviour
             else
             {
                 // Blocked samples do not count, so the loop keeps sampling until TreeCount trees
-                // are placed.
+                // are placed, or gives up after a hundred blocked samples a tree.
                 i -= 1;
+                if (++blocked > TreeCount * 100)
+                {
+                    break;
+                }
             }
 
         }

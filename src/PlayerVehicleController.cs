@@ -81,8 +81,9 @@ public class PlayerVehicleController : MonoBehaviour
         CurrentSpeed = transform.InverseTransformDirection(_rigidbody.velocity).z * 3.6f;
 
         // The force grows with signed speed, so in reverse it pushes the car upward rather than
-        // down.
-        _rigidbody.AddForce(-transform.up * CurrentSpeed * _downforce);
+        // down. It is scaled by the frame's share of a physics step, so the frame rate does not
+        // change the total.
+        _rigidbody.AddForce(-transform.up * CurrentSpeed * _downforce * Time.deltaTime / Time.fixedDeltaTime);
         var vertical = Input.GetAxis("Vertical");
         var horizontal = Input.GetAxis("Horizontal");
 
