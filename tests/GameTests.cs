@@ -177,9 +177,14 @@ public class GameTests
         PlayTutorial("hit Terrain Truck 20");
         Assert.Null(Find<AudioSource>("Truck").lastOneShot);
         string o = Type("hit Fence Barrel 20", "inspect Fence", "hit Fence Truck 20", "inspect Fence", "hit Barrel Truck 20", "hit Wall Truck 5",
-            "enter Ice WheelFL", "inspect WheelFL", "exit Ice WheelFL", "unseen LampMesh", "unseen Fence", "wait 0.02");
+            "enter Ice WheelFL", "inspect WheelFL", "exit Ice WheelFL", "unseen LampMesh", "unseen Fence", "inspect Fence", "seen Fence", "wait 0.02");
         Assert.Contains("mass=1, constraints=FreezeAll", o);
         Assert.Contains("mass=0.25, constraints=None", o);
+        Assert.Contains("MeshRenderer: enabled=True, forceRenderingOff=True", o);
+        Assert.False(Find<Renderer>("Fence").forceRenderingOff);
+        Assert.True(Find<ParticleSystem>("Barrel").isPlaying);
+        Assert.False(Find<MeshRenderer>("Barrel").enabled);
+        Engine.Run(5);
         Assert.DoesNotContain(Engine.Objects, g => g.name == "Barrel" || g.name == "Fence");
         Assert.Equal(10, Find<Rigidbody>("Truck").velocity.z, 3);
         Assert.Equal("Impact", Find<AudioSource>("Truck").lastOneShot.name);
@@ -216,6 +221,7 @@ public class GameTests
     {
         PlayTutorial();
         Find<AutoTreePlacer>("Forest").TreeCount = 200;
+        Find<Transform>("Terrain").position = new Vector3(-50, 5, -50);
         Type("call Forest GenerateTrees", "call Forest GenerateTrees");
         var forest = Find<Transform>("Forest");
         var rock = Find<BoxCollider>("Rock").bounds;
@@ -226,6 +232,7 @@ public class GameTests
             var p = tree.position;
             Assert.False(p.x > rock.min.x && p.x < rock.max.x && p.z > rock.min.z && p.z < rock.max.z);
             Assert.InRange(p.x, -50, 50);
+            Assert.Equal(5, p.y);
             Assert.InRange(tree.localScale.y, 0.8f, 1.5f);
         }
         Type("call Forest DestroyTrees");
@@ -266,6 +273,15 @@ public class GameTests
         string o = Play("call LevelManager GetBestUnlockedLevel", "call LevelManager LoadPreviousLevel", "wait 3");
         Assert.Contains("GetBestUnlockedLevel: Tutorial", o);
         Assert.Contains("Error: Failed to load previous level, is previous level defined?\nLoading home screen...", o);
+
+        // Unity may wake a LevelManager before the menu that builds the level list.
+        Engine.Reset();
+        Scenes.Register();
+        var home = typeof(Scenes).GetMethod("Home", BindingFlags.NonPublic | BindingFlags.Static);
+        Engine.RegisterScene("Home", () => { new GameObject("LevelManager").AddComponent<LevelManager>(); home.Invoke(null, null); });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Home");
+        Engine.Run(0.1f);
+        Assert.Equal("Tutorial", MonoSingleton<LevelManager>.Instance.GetBestUnlockedLevel()?.DisplayName);
     }
 
     [Fact]
@@ -316,9 +332,13 @@ public class GameTests
     [Fact]
     public void CounterCountsACrateOnceAndForgetsItWhenDestroyed()
     {
-        PlayTutorial("enter Truck Crate(Clone)#1", "enter Truck Crate(Clone)#1", "enter Truck Crate(Clone)#2", "enter Truck CowSense");
+        PlayTutorial("enter Truck Crate(Clone)#1", "enter Truck Crate(Clone)#1", "enter Truck Crate(Clone)#2", "enter Truck CowSense",
+            "exit Truck Crate(Clone)#1");
         var counter = Find<TransportableItemCounter>("Truck");
+        var crate = Find<Crate>("Crate(Clone)");
         Assert.Equal(2, counter.NumberOfItems);
+        Assert.False(crate.WasDropped);
+        Assert.Single(crate.gameObject.GetComponents<NotifyOnDestroy>());
         Type("enter DeliveryPoint Crate(Clone)#1", "wait 1.6");
         Assert.Equal(1, counter.NumberOfItems);
     }
