@@ -97,9 +97,9 @@ public class TileBuilder : MonoBehaviour
             {
                 // A predefined tile overrides the random pick. A predefined tile with a null
                 // prefab leaves that cell empty, and the random draw for it is skipped.
-                var polepositionTile = _predefinedTilesTable[row][column];
-                var tilePrefab = polepositionTile != null
-                    ? polepositionTile.Prefab
+                var predefinedTile = _predefinedTilesTable[row][column];
+                var tilePrefab = predefinedTile != null
+                    ? predefinedTile.Prefab
                     : _tilePrefabs[rng.Next(0, _tilePrefabs.Length)];
 
                 if (tilePrefab == null)
