@@ -58,7 +58,7 @@ public class CrateSpawner : MonoSingleton<CrateSpawner>
         float zOffset;
 
         // Layers go upward from the volume's centre, not from its floor.
-        yOffset = ((int)i / 9) * spacing;
+        yOffset = (i / 9) * spacing;
         i %= 9;
 
         switch (i % 3)
@@ -74,7 +74,7 @@ public class CrateSpawner : MonoSingleton<CrateSpawner>
                 break;
         }
 
-        switch ((int)i / 3)
+        switch (i / 3)
         {
             case 1:
                 zOffset = spacing;
