@@ -17,12 +17,10 @@ public class AudioVolumeInput : MonoBehaviour
     {
         _slider = GetComponent<Slider>();
 
-        float volume = 0f;
-
         // The floor stays above zero because Log10(0) is negative infinity.
         _slider.minValue = 0.0001f;
         // 0 dB gives gain 1, so the slider starts at full.
-        _slider.value = DecibelToGain(volume);
+        _slider.value = DecibelToGain(0f);
     }
 
     private void OnEnable()

@@ -23,8 +23,7 @@ public class LevelManager : MonoSingleton<LevelManager>
     {
         _currentLevel = _homeScene;
         DontDestroyOnLoad(gameObject);
-        LevelSelectController controller = FindObjectOfType<LevelSelectController>();
-        _allLevels = controller.AllLevels;
+        _allLevels = FindObjectOfType<LevelSelectController>().AllLevels;
     }
 
     public Level GetCurrentLevel()

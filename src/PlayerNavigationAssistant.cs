@@ -28,8 +28,7 @@ public class PlayerNavigationAssistant : MonoBehaviour
 
         _navigator = GetComponent<RoadSystemNavigator>();
         // The navigator must be assigned first, because UpdateDeliveryPoint writes its goal.
-        DeliveryPoint deliveryPoint = FindDeliveryPoint();
-        UpdateDeliveryPoint(deliveryPoint);
+        UpdateDeliveryPoint(FindDeliveryPoint());
         _navigationLine = GetComponent<Misc.NavigationLine>();
     }
 

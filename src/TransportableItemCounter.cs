@@ -19,8 +19,7 @@ public class TransportableItemCounter : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        ITransportableItem transportableItem;
-        if (other.TryGetComponent(out transportableItem))
+        if (other.TryGetComponent(out ITransportableItem _))
         {
             AddItem(other.gameObject);   
         }
@@ -28,8 +27,7 @@ public class TransportableItemCounter : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        ITransportableItem transportableItem;
-        if (other.TryGetComponent(out transportableItem))
+        if (other.TryGetComponent(out ITransportableItem _))
         {
             RemoveItem(other.gameObject);
         }
