@@ -30,7 +30,7 @@ public class PauseButtonController : MonoBehaviour
     /// </summary>
     public void RestartScene()
     {
-        // Resume comes first, probably to undo a stopped time scale before the scene changes.
+        // Resume comes first, so the time scale is back at 1 before the scene changes.
         GameManager.Instance.ResumeGame();
         _manager.RestartScene();
 

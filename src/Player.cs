@@ -27,7 +27,7 @@ public class Player : Singleton<Player>
 
     public string AverageTimeTakenAsString()
     {
-        TimeSpan time = TimeSpan.FromSeconds(AverageTimeTaken()); //here backing is second.
+        TimeSpan time = TimeSpan.FromSeconds(AverageTimeTaken()); // The average is in seconds.
 
         // Only minutes and seconds are shown, so times of an hour or more wrap around.
         return time.ToString(@"mm\:ss");
